@@ -2,7 +2,7 @@ using System;
 
 public partial class CallMarshaller
 {
-	private sealed partial class DoubleValue : ConvertibleValue
+	internal sealed partial class DoubleValue : ConvertibleValue
 	{
 		public static StackValue Add(StackValue left, StackValue right, bool overflowCheck, bool resolve)
 		{
@@ -200,7 +200,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	private sealed partial class StringValue : ConvertibleValue
+	internal sealed partial class StringValue : ConvertibleValue
 	{
 		private string stringValue;
 
@@ -240,7 +240,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	private sealed class Int16Value : StackValue
+	internal sealed class Int16Value : StackValue
 	{
 		private short int16Value;
 
@@ -320,7 +320,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	private sealed class UInt16Value : StackValue
+	internal sealed class UInt16Value : StackValue
 	{
 		private ushort uint16Value;
 
@@ -382,7 +382,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	private sealed partial class BoolValue : StackValue
+	internal sealed partial class BoolValue : StackValue
 	{
 		private bool boolValue;
 
@@ -418,7 +418,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	private sealed partial class CharValue : StackValue
+	internal sealed partial class CharValue : StackValue
 	{
 		private char charValue;
 
@@ -482,7 +482,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	private sealed partial class ByteValue2 : StackValue
+	internal sealed partial class ByteValue2 : StackValue
 	{
 		private byte byteValue;
 
@@ -549,7 +549,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	private sealed class SByteValue : StackValue
+	internal sealed class SByteValue : StackValue
 	{
 		private sbyte sbyteValue;
 
@@ -621,7 +621,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	private sealed class UInt32Value : StackValue
+	internal sealed class UInt32Value : StackValue
 	{
 		private uint uint32Value;
 
@@ -689,7 +689,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	private sealed partial class UInt64Value : StackValue
+	internal sealed partial class UInt64Value : StackValue
 	{
 		private ulong uint64Value;
 
@@ -770,7 +770,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	private sealed class DefaultValue : ConvertibleValue
+	internal sealed class DefaultValue : ConvertibleValue
 	{
 		private object objectValue;
 
@@ -834,7 +834,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	private sealed partial class TypedValue : ConvertibleValue
+	internal sealed partial class TypedValue : ConvertibleValue
 	{
 		private StackValue inner;
 
