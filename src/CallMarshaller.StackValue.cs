@@ -61,7 +61,7 @@ public partial class CallMarshaller
 			return Convert.ToUInt16(GetValue());
 		}
 
-		public virtual int ToInt322()
+		public virtual int ToInt32()
 		{
 			return Convert.ToInt32(GetValue());
 		}
@@ -71,7 +71,7 @@ public partial class CallMarshaller
 			return Convert.ToUInt32(GetValue());
 		}
 
-		public virtual long ToInt642()
+		public virtual long ToInt64()
 		{
 			return Convert.ToInt64(GetValue());
 		}

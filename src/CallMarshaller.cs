@@ -120,13 +120,13 @@ public partial class CallMarshaller
 			}
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			double value = Value;
 			return (int)value;
 		}
 
-		public override long ToInt642()
+		public override long ToInt64()
 		{
 			double value = Value;
 			return (long)value;
@@ -265,7 +265,7 @@ public partial class CallMarshaller
 			return new Int16Value(int16Value);
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return int16Value;
 		}
@@ -306,7 +306,7 @@ public partial class CallMarshaller
 		/// </summary>
 		public override ConvertibleValue GetMarshalInfo()
 		{
-			return new Int32Value(ToInt322());
+			return new Int32Value(ToInt32());
 		}
 
 		public override Type GetNativeType()
@@ -337,7 +337,7 @@ public partial class CallMarshaller
 
 		public override ConvertibleValue GetMarshalInfo()
 		{
-			return new Int32Value(ToInt322());
+			return new Int32Value(ToInt32());
 		}
 
 		public override StackValue Clone()
@@ -361,7 +361,7 @@ public partial class CallMarshaller
 			return (short)value;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return uint16Value;
 		}
@@ -386,7 +386,7 @@ public partial class CallMarshaller
 	{
 		private bool boolValue;
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			if (!boolValue)
 			{
@@ -408,7 +408,7 @@ public partial class CallMarshaller
 
 		public override ConvertibleValue GetMarshalInfo()
 		{
-			return new Int32Value(ToInt322());
+			return new Int32Value(ToInt32());
 		}
 
 		public override void SetValue(object value)
@@ -438,14 +438,14 @@ public partial class CallMarshaller
 			return charValue;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return charValue;
 		}
 
 		public override ConvertibleValue GetMarshalInfo()
 		{
-			int value = ToInt322();
+			int value = ToInt32();
 			return new Int32Value(value);
 		}
 
@@ -491,14 +491,14 @@ public partial class CallMarshaller
 			return byteValue;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return byteValue;
 		}
 
 		public override ConvertibleValue GetMarshalInfo()
 		{
-			int value = ToInt322();
+			int value = ToInt32();
 			return new Int32Value(value);
 		}
 
@@ -555,7 +555,7 @@ public partial class CallMarshaller
 
 		public override ConvertibleValue GetMarshalInfo()
 		{
-			return new Int32Value(ToInt322());
+			return new Int32Value(ToInt32());
 		}
 
 		public override Type GetNativeType()
@@ -585,7 +585,7 @@ public partial class CallMarshaller
 			return (ushort)sbyteValue;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return sbyteValue;
 		}
@@ -644,7 +644,7 @@ public partial class CallMarshaller
 		/// <summary>
 		/// Values above int.MaxValue wrap negative: 4294967295 gives -1.
 		/// </summary>
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return (int)uint32Value;
 		}
@@ -662,7 +662,7 @@ public partial class CallMarshaller
 
 		public override ConvertibleValue GetMarshalInfo()
 		{
-			int value = ToInt322();
+			int value = ToInt32();
 			return new Int32Value(value);
 		}
 
@@ -703,7 +703,7 @@ public partial class CallMarshaller
 		/// </summary>
 		public override ConvertibleValue GetMarshalInfo()
 		{
-			long value = ToInt642();
+			long value = ToInt64();
 			return new Int64Value(value);
 		}
 
@@ -713,7 +713,7 @@ public partial class CallMarshaller
 			return value;
 		}
 
-		public override int ToInt322()
+		public override int ToInt32()
 		{
 			return (int)uint64Value;
 		}
@@ -735,7 +735,7 @@ public partial class CallMarshaller
 			return (ushort)uint64Value;
 		}
 
-		public override long ToInt642()
+		public override long ToInt64()
 		{
 			return (long)uint64Value;
 		}

@@ -56,7 +56,7 @@ public class ValueKindTests
 		Assert.Equal((sbyte)44, new Int16Value(300).ToSByte());
 		Assert.Equal(4294967295u, new Int16Value(-1).ToUInt32());
 		Assert.Equal((ushort)65535, new Int16Value(-1).ToUInt16());
-		Assert.Equal(-1, new UInt32Value(4294967295).ToInt322());
+		Assert.Equal(-1, new UInt32Value(4294967295).ToInt32());
 		Assert.Equal((short)-3, new DoubleValue(-3.9).ToInt16());
 		Assert.True(new DoubleValue(double.NaN).ToBoolean());
 	}
