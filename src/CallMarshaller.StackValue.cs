@@ -194,9 +194,9 @@ public partial class CallMarshaller
 		}
 	}
 
-	internal sealed partial class ByteValue2
+	internal sealed partial class ByteValue
 	{
-		public ByteValue2(byte value)
+		public ByteValue(byte value)
 		{
 			byteValue = value;
 		}

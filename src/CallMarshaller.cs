@@ -482,7 +482,7 @@ public partial class CallMarshaller
 		}
 	}
 
-	internal sealed partial class ByteValue2 : StackValue
+	internal sealed partial class ByteValue : StackValue
 	{
 		private byte byteValue;
 
@@ -527,7 +527,7 @@ public partial class CallMarshaller
 		public override StackValue Clone()
 		{
 			byte value = byteValue;
-			return new ByteValue2(value);
+			return new ByteValue(value);
 		}
 
 		public override uint ToUInt32()

@@ -87,7 +87,7 @@ public class ValueKindTests
 	[Fact]
 	public void MarshalInfoWidensSmallKinds()
 	{
-		StackValue[] kinds = { new BoolValue(true), new CharValue('A'), new Int16Value(-2), new UInt16Value(65535), new ByteValue2(200), new SByteValue(-1), new UInt32Value(7) };
+		StackValue[] kinds = { new BoolValue(true), new CharValue('A'), new Int16Value(-2), new UInt16Value(65535), new ByteValue(200), new SByteValue(-1), new UInt32Value(7) };
 		int[] widened = { 1, 65, -2, 65535, 200, -1, 7 };
 		for (int i = 0; i < kinds.Length; i++)
 		{
