@@ -15,14 +15,13 @@ public partial class CallMarshaller
 			{
 				first = left;
 			}
-			double num = first.ToDouble();
+			double leftNumber = first.ToDouble();
 			StackValue second = right;
 			if (resolve)
 			{
 				second = right.Resolve();
 			}
-			double num2 = num + second.ToDouble();
-			return new DoubleValue(num2);
+			return new DoubleValue(leftNumber + second.ToDouble());
 		}
 
 		public static StackValue Subtract(StackValue left, StackValue right, bool overflowCheck, bool resolve)
@@ -32,14 +31,13 @@ public partial class CallMarshaller
 			{
 				first = left.Resolve();
 			}
-			double num = first.ToDouble();
+			double leftNumber = first.ToDouble();
 			StackValue second = right;
 			if (resolve)
 			{
 				second = right.Resolve();
 			}
-			double num2 = second.ToDouble();
-			return new DoubleValue(num - num2);
+			return new DoubleValue(leftNumber - second.ToDouble());
 		}
 
 		/// <summary>
@@ -61,7 +59,7 @@ public partial class CallMarshaller
 		public override char ToChar()
 		{
 			double value = Value;
-			return (char)(ushort)value;
+			return (char)value;
 		}
 
 		/// <summary>
@@ -80,8 +78,8 @@ public partial class CallMarshaller
 			}
 			if (type == typeof(UIntPtr))
 			{
-				double value2 = Value;
-				return new UIntPtr(checked((ulong)value2));
+				double value = Value;
+				return new UIntPtr(checked((ulong)value));
 			}
 			TypeCode typeCode = Type.GetTypeCode(type);
 			switch (typeCode)
@@ -143,18 +141,18 @@ public partial class CallMarshaller
 			{
 				first = left.Resolve();
 			}
-			double num = first.ToDouble();
+			double leftNumber = first.ToDouble();
 			StackValue second = right;
 			if (resolve)
 			{
 				second = right.Resolve();
 			}
-			double value = second.ToDouble();
+			double rightNumber = second.ToDouble();
 			// NaN is unequal to everything and never greater, so any compare involving NaN yields
 			// 8, never 64.
-			if (num != value)
+			if (leftNumber != rightNumber)
 			{
-				if (num > value)
+				if (leftNumber > rightNumber)
 				{
 					return new Int32Value(1);
 				}
@@ -168,9 +166,7 @@ public partial class CallMarshaller
 		/// </summary>
 		public static StackValue Negate(StackValue operand)
 		{
-			double num = operand.ToDouble();
-			double num2 = -num;
-			return new DoubleValue(num2);
+			return new DoubleValue(-operand.ToDouble());
 		}
 
 		public override bool ToBoolean()
@@ -214,8 +210,7 @@ public partial class CallMarshaller
 		{
 			// Convert.ToString(null) returns an empty string, so null is kept explicitly. This
 			// lets ToBoolean tell null from empty.
-			string text = ((value != null) ? Convert.ToString(value) : null);
-			stringValue = text;
+			stringValue = value != null ? Convert.ToString(value) : null;
 		}
 
 		public override bool ToBoolean()
@@ -413,8 +408,7 @@ public partial class CallMarshaller
 
 		public override void SetValue(object value)
 		{
-			bool flag = Convert.ToBoolean(value);
-			boolValue = flag;
+			boolValue = Convert.ToBoolean(value);
 		}
 	}
 
@@ -726,8 +720,7 @@ public partial class CallMarshaller
 
 		public override void SetValue(object value)
 		{
-			ulong number = Convert.ToUInt64(value);
-			uint64Value = number;
+			uint64Value = Convert.ToUInt64(value);
 		}
 
 		public override ushort ToUInt16()
@@ -781,20 +774,20 @@ public partial class CallMarshaller
 		/// </summary>
 		public static StackValue CompareObjects(StackValue left, StackValue right)
 		{
-			int num;
-			object obj = left.GetValue();
-			object obj2 = right.GetValue();
-			if (obj != obj2)
+			int code;
+			object leftObject = left.GetValue();
+			object rightObject = right.GetValue();
+			if (leftObject != rightObject)
 			{
 				// When the references differ, a null right side gives 1 and anything else gives 8.
 				// Two nulls count as equal and give 64.
-				num = ((obj2 == null) ? 1 : 8);
+				code = rightObject == null ? 1 : 8;
 			}
 			else
 			{
-				num = 64;
+				code = 64;
 			}
-			return new Int32Value(num);
+			return new Int32Value(code);
 		}
 
 		public override StackValue Clone()
@@ -829,8 +822,7 @@ public partial class CallMarshaller
 
 		public DefaultValue(object value)
 		{
-			object obj = value;
-			objectValue = obj;
+			objectValue = value;
 		}
 	}
 
